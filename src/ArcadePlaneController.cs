@@ -141,8 +141,8 @@ public class ArcadePlaneController : MonoBehaviour
     }
 
     /// <summary>
-    /// Damage counts only while flying; at or below zero every further hit calls GameOver again,
-    /// because nothing stops flight or clamps health.
+    /// Damage counts only while flying; at or below zero the plane crashes and GameOver puts it back
+    /// at the checkpoint with full health.
     /// </summary>
     public void TakeDamage(float amount)
     {

@@ -5,6 +5,16 @@ using UnityEngine.UI;
 using TMPro;
 
 /// <summary>
+/// What picking an option does: show another node, end the talk, or run the NPC's scene action.
+/// </summary>
+public enum OptionResult
+{
+    NextDialogue,
+    EndConversation,
+    StartSceneAction
+}
+
+/// <summary>
 /// Serialized so option lists can be edited per node in the Inspector; which field matters depends
 /// on resultType.
 /// </summary>

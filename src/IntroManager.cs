@@ -6,6 +6,17 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI; // Required for Image display components
 
 /// <summary>
+/// One intro panel: the picture shown and the story line typed over it.
+/// </summary>
+[System.Serializable]
+public class IntroFrame
+{
+    public Sprite paneImage;
+    [TextArea(3, 5)]
+    public string storyText;
+}
+
+/// <summary>
 /// Plays each frame in list order as fade in, typed text, dwell, fade out, then loads the next
 /// scene; the scene loads only after the last frame finishes.
 /// </summary>
