@@ -71,8 +71,7 @@ public class ArcadePlaneController : MonoBehaviour
 
     void Start()
     {
-        // In test mode flight starts here, but the health bar is hidden again further down in this
-        // method, so it shows only once StartFlyingSequence is called again.
+        // In test mode flight starts here, and the health bar shows because flight is active.
         if (testMode)
         {
             StartFlyingSequence();
@@ -88,11 +87,6 @@ public class ArcadePlaneController : MonoBehaviour
             planeHealthSlider.value = currentHealth;
             planeHealthSlider.gameObject.SetActive(isFlying || testMode); // Show bar if flight starts active
         }
-    
-        // This runs after the block above and always hides the bar, whatever isFlying or testMode
-        // are.
-        if (planeHealthSlider != null)
-            planeHealthSlider.gameObject.SetActive(false); // Ensure it starts hidden
     }
 
     /// <summary>
@@ -248,7 +242,7 @@ public class ArcadePlaneController : MonoBehaviour
 
     /// <summary>
     /// Over 3 seconds moves the plane onto targetSpot with control locked, then after 0.3 s puts
-    /// the player on the wing and switches to the boss UI and music.
+    /// the player on the wing, switches to the boss UI and music and starts the cutscene dialogue.
     /// </summary>
     private IEnumerator CinematicPositioningRoutine(Transform targetSpot, DialogueNPC dialogueToTrigger)
     {
@@ -327,6 +321,12 @@ public class ArcadePlaneController : MonoBehaviour
             else
             {
                 Debug.LogWarning("MusicManager instance was not found in the scene.");
+            }
+
+            // Bob stands on the wing: the cutscene conversation starts
+            if (dialogueToTrigger != null)
+            {
+                dialogueToTrigger.Interact();
             }
         }
     }

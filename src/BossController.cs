@@ -191,6 +191,11 @@ public class BossController : MonoBehaviour
             MusicManager.Instance.StopBossMusic();
         }
 
+        if (BossBattleManager.Instance != null)
+        {
+            BossBattleManager.Instance.OnBossDefeated();
+        }
+
         if (creditsPanel != null)
         {
             creditsPanel.gameObject.SetActive(true);

@@ -50,9 +50,8 @@ public class CutsceneCoordinator : MonoBehaviour
         // Find all fires still tagged in the scene
         GameObject[] remainingFires = GameObject.FindGameObjectsWithTag("Fire");
 
-        // Counts as done at one fire left, so a single remaining Fire-tagged object still sets the
-        // flag.
-        if (remainingFires.Length <= 1)
+        // Done only when no Fire-tagged object is left.
+        if (remainingFires.Length == 0)
         {
             DialogueManager.SetFlag("AllFiresOut", true);
             Debug.Log("🔥 All fires extinguished! The Scientist has new dialogue.");

@@ -292,10 +292,7 @@ public class EggGameplayController : MonoBehaviour
         else
         {
             EggMinigameManager.Instance.AddPlayerPoints(-1, "FLIP FAILED! EGG DROPPED!");
-            // A failed flip with an egg is penalised twice: -1 here and -1 more in
-            // OnCookedEggHitFloor.
-            if(currentEggInstance != null) OnCookedEggHitFloor();
-            else ResetEggSystem();
+            ResetEggSystem();
         }
     }
 

@@ -171,8 +171,8 @@ public class EggMinigameManager : MonoBehaviour
 
         playerScore += points;
         UpdateScoreUI();
-        // Negative points read as "+-1 PTS" because the plus sign is always added.
-        StartCoroutine(ShowPopup($"{reason} +{points} PTS", 1.5f));
+        // Signed, so a penalty reads "-1 PTS" and a gain "+3 PTS".
+        StartCoroutine(ShowPopup($"{reason} {points:+0;-0} PTS", 1.5f));
     }
 
     private void UpdateScoreUI()

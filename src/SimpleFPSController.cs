@@ -26,23 +26,19 @@ public class SimpleFPSController : MonoBehaviour
 
     void Update()
     {
-        // 1. APPLY GRAVITY UP FRONT (Always run so the player doesn't hover/stick permanently)
+        // 1. GROUNDING (Always run so the player doesn't hover/stick permanently)
         if (controller.isGrounded && velocity.y < 0)
         {
             // A small constant downward pull keeps isGrounded reliable instead of resetting to
             // zero.
             velocity.y = -2f;
         }
-        velocity.y += gravity * Time.deltaTime;
-        // Gravity and Move run twice per frame, so the effective fall acceleration is double the
-        // gravity value.
-        controller.Move(velocity * Time.deltaTime);
 
         // 2. JUMPING
         if (Input.GetButtonDown("Jump") && controller.isGrounded && !isDialogueActive)
         {
-            // Derived from v = sqrt(2 h g) with h = 1, so about 4.43 at -9.81 gravity, before the
-            // doubled gravity shortens the jump.
+            // Derived from v = sqrt(2 h g) with h = 1, so about 4.43 at -9.81 gravity: a one unit
+            // jump.
             velocity.y = Mathf.Sqrt(2f * -gravity);
         }
 
