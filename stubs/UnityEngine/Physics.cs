@@ -32,7 +32,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public Vector3 point;
-        public float distance;
     }
 
     public class Collision
@@ -74,7 +73,7 @@ namespace UnityEngine
                 {
                     maxDistance = distance;
                     found = true;
-                    hitInfo = new RaycastHit { collider = c, point = origin + direction * distance, distance = distance };
+                    hitInfo = new RaycastHit { collider = c, point = origin + direction * distance };
                 }
             }
             return found;
