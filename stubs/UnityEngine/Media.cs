@@ -76,7 +76,7 @@ namespace UnityEngine.UI
         public float minValue;
         public float maxValue = 1f;
 
-        public float value { get => Mathf.Clamp(current, minValue, maxValue); set => current = Mathf.Clamp(value, minValue, maxValue); }
+        public float value { get => current; set => current = Mathf.Clamp(value, minValue, maxValue); }
     }
 }
 
