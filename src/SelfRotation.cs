@@ -9,7 +9,7 @@ public class SelfRotation : MonoBehaviour
 
     public void Update()
     {
-        transform.Rotate(Vector3.up, Speed * Time.deltaTime);
+        transform.Rotate(Vector3.up, Speed * Time.deltaTime, Space.World);
     }
 
 }

@@ -146,9 +146,10 @@ public class VolleyballManager : MonoBehaviour
 
     void UpdateTimerUI()
     {
-        int minutes = Mathf.FloorToInt(currentTimer / 60f);
+        float safeTimer = Mathf.Max(0, currentTimer);
+        int minutes = Mathf.FloorToInt(safeTimer / 60f);
         // 75.4 s left shows as "01:15".
-        int seconds = Mathf.FloorToInt(currentTimer - minutes * 60);
+        int seconds = Mathf.FloorToInt(safeTimer - minutes * 60);
         if (timerText != null) timerText.text = string.Format("{0:00}:{1:00}", minutes, seconds);
     }
     public void ResetForServe(bool playerServesNext, string message)

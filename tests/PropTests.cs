@@ -48,10 +48,14 @@ public class PropTests : World
     public void SelfRotationSpinsAboutUpAtItsSpeed()
     {
         SelfRotation spinner = Add<SelfRotation>("Spinner");
-        spinner.Speed = 90f;
+        spinner.Speed = 60f;
+        spinner.transform.rotation = Quaternion.Euler(30f, 0f, 0f);
+        Vector3 forward = spinner.transform.forward;
 
-        Host.Run(1f);
-        Assert.Equal(Vector3.right, spinner.transform.forward);
+        Host.Run(2f);
+        // It keeps its lean: its up still stands 30 degrees off world up.
+        Assert.Equal(Mathf.Cos(30f * Mathf.Deg2Rad), (spinner.transform.rotation * Vector3.up).y, 3);
+        Assert.True((spinner.transform.forward - Quaternion.AngleAxis(120f, Vector3.up) * forward).magnitude < 1e-3f);
     }
 
     [Fact]

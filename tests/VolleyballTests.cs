@@ -77,6 +77,7 @@ public class VolleyballTests : World
         Click();
         Host.Run(10f);
         Assert.Equal("PLAYER WINS!!", referee.scoreText.text);
+        Assert.Equal("00:00", referee.timerText.text);
         Assert.True(DialogueManager.GetFlag("VolleyWon"));
         Assert.Equal("- Talk to people", objectives.objectiveText.text);
         Assert.False(opponent.gameObject.activeSelf);
