@@ -132,7 +132,7 @@ public class BossController : MonoBehaviour
 
         // Also checks stateBeforeStun so crossing the threshold while stunned still moves the
         // resume target to Phase 2; with 300 max and 0.5 the switch happens at 150 or less.
-        if (currentState == BossState.Phase1 || stateBeforeStun == BossState.Phase1)
+        if (currentState == BossState.Phase1 || (currentState == BossState.Stunned && stateBeforeStun == BossState.Phase1))
         {
             if (currentHealth / maxHealth <= phaseTwoThreshold)
             {
@@ -237,10 +237,8 @@ public class BossController : MonoBehaviour
     // We also need this trigger just in case the balloon is "Is Trigger" instead of physical!
     void OnTriggerEnter(Collider other)
     {
-        // 🛡️ Turn off contact collision checks if boss is stunned
-        if (currentState == BossState.Stunned) return;
-
-        if (other.CompareTag("Player"))
+        // 🛡️ Turn off contact damage to the player if boss is stunned or defeated
+        if (other.CompareTag("Player") && currentState != BossState.Stunned && !isDead)
 {
     IceCounter playerHealth = other.GetComponent<IceCounter>();
     if (playerHealth != null)

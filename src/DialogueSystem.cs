@@ -154,6 +154,8 @@ public class DialogueManager : MonoBehaviour
     public void StartDialogue(DialogueNPC npc)
     {
         currentNPC = npc;
+        // Looked up again here, since a scene event may have swapped in another player object.
+        playerController = FindFirstObjectByType<SimpleFPSController>();
         playerController.ToggleDialogueState(true);
         dialoguePanel.SetActive(true);
         DisplayNode(0);
@@ -270,10 +272,11 @@ public class DialogueManager : MonoBehaviour
                 break;
 
             case OptionResult.StartSceneAction:
-                // The action runs before EndDialogue, so it executes while currentNPC is still set
-                // and the player is still in dialogue state.
-                currentNPC.TriggerDialogueAction(choice.actionIdentifier);
+                // The action runs after EndDialogue, so a player it pauses (a cutscene, a flight)
+                // stays paused.
+                DialogueNPC npc = currentNPC;
                 EndDialogue(); 
+                npc.TriggerDialogueAction(choice.actionIdentifier);
                 break;
         }
     }

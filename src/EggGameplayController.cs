@@ -71,6 +71,7 @@ public class EggGameplayController : MonoBehaviour
             // consumed by it, so no raycast happens.
             if (Time.time - lastClickTime < doubleClickThreshold && currentState == GameState.Cooking)
             {
+                lastClickTime = 0f;
                 TriggerFlipQTE();
                 return;
             }

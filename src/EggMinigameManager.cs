@@ -267,7 +267,7 @@ public class EggMinigameManager : MonoBehaviour
 
     private IEnumerator CloseUIAfterDelay()
     {
-        yield return new WaitForSeconds(0.3f);
+        yield return new WaitForSeconds(3f);
         if (eggGameUIContainer != null) eggGameUIContainer.SetActive(false);
     }
 }

@@ -122,7 +122,7 @@ public class VolleyballAI : MonoBehaviour
                 // the ball arrived.
                 ballRb.linearVelocity = Vector3.zero;
                 // 2 marks the AI as the last hitter; the manager resets this to 0 on each serve.
-                VolleyballManager.Instance.lastHitter = 2; 
+                if (VolleyballManager.Instance != null) VolleyballManager.Instance.lastHitter = 2; 
 
                 if (audioSource != null && hitSound != null)
                 {
@@ -171,7 +171,7 @@ public class VolleyballAI : MonoBehaviour
         if (ballRb != null)
         {
             ballRb.isKinematic = false;
-            VolleyballManager.Instance.lastHitter = 2; 
+            if (VolleyballManager.Instance != null) VolleyballManager.Instance.lastHitter = 2; 
 
             if (audioSource != null && hitSound != null)
             {

@@ -90,7 +90,7 @@ public class BossTests : World
     }
 
     [Fact]
-    public void IntroBossCannotBeStunnedAndAStunnedBossDoesNotHeat()
+    public void IntroBossCannotBeStunnedAndAStunnedBossDoesNotHeatButTakesBalloons()
     {
         Arena();
         IceCounter bob = Player();
@@ -104,6 +104,9 @@ public class BossTests : World
         boss.ApplyStun(5f);
         boss.gameObject.SendMessage("OnTriggerEnter", bob.GetComponent<Collider>());
         Assert.Equal(15f, bob.temperature);
+
+        boss.gameObject.SendMessage("OnTriggerEnter", Balloon());
+        Assert.Equal(290f, boss.currentHealth);
     }
 
     [Fact]

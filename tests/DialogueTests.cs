@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Playables;
 using Xunit;
 
 public class DialogueTests : World
@@ -141,6 +142,37 @@ public class DialogueTests : World
 
         npc.TriggerDialogueAction("PlayScientistCutscene");
         Assert.Equal("- Find out the truth", objectives.defaultObjective);
+    }
+
+    [Fact]
+    public void PlayerSwappedInIsPausedInTalkAndThroughTheCutsceneItStarts()
+    {
+        dialogue = Dialogue();
+        Objectives();
+        SimpleFPSController oldBob = Bob("OldBob"), houseBob = Bob("HouseBob"), labBob = Bob("LabBob");
+        houseBob.gameObject.SetActive(false);
+        labBob.gameObject.SetActive(false);
+        PlayableDirector director = Add<PlayableDirector>("Timeline");
+        director.duration = 2.0;
+        Coordinator(new SceneEvent { eventID = "TeleportToHouse", playerToDeactivate = oldBob.gameObject, playerToActivate = houseBob.gameObject },
+                    new SceneEvent { eventID = "ScientistLore", director = director, playerToDeactivate = houseBob.gameObject, playerToActivate = labBob.gameObject });
+        DialogueOption watch = new DialogueOption { optionText = "Show me", resultType = OptionResult.StartSceneAction, actionIdentifier = "PlayScientistCutscene" };
+        DialogueNPC npc = Npc(Node("The truth?", watch));
+        npc.Scientist = new GameObject("Scientist");
+        Host.Frame();
+
+        npc.TriggerDialogueAction("TeleportToHouse");
+        npc.Interact();
+        Host.Run(1f);
+        Assert.True(houseBob.isDialogueActive);
+
+        Press(KeyCode.Alpha1);
+        Assert.False(dialogue.dialoguePanel.activeSelf);
+        Assert.True(houseBob.isDialogueActive);
+
+        Host.Run(2.1f);
+        Assert.True(labBob.gameObject.activeSelf);
+        Assert.False(labBob.isDialogueActive);
     }
 
     [Fact]

@@ -130,6 +130,27 @@ public class VolleyballTests : World
     }
 
     [Fact]
+    public void WithoutARefereeTheOpponentStillReturnsAndServes()
+    {
+        // A scene with no referee: none is left and none ever set Instance.
+        Court();
+        Object.Destroy(referee.gameObject);
+        Host.Frame();
+        VolleyballManager.Instance = null;
+        opponent.isMatchActive = true;
+        ball.useGravity = false;
+        ball.transform.position = new Vector3(5.5f, 1f, 0f);
+
+        Host.Run(0.1f);
+        Assert.True(ball.linearVelocity.x < 0f);
+
+        opponent.StartMatch();
+        Host.Run(1.6f);
+        Assert.False(ball.isKinematic);
+        Assert.True(ball.linearVelocity.x < 0f);
+    }
+
+    [Fact]
     public void OpponentStaysInsideTheCourtBounds()
     {
         Court();
