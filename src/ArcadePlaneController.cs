@@ -18,7 +18,7 @@ public class ArcadePlaneController : MonoBehaviour
     public Camera planeCamera;
     public bool isFlying;
 
-    [Header("Phase 1: Health & Testing Upgrade")]
+    [Header("Health & Testing")]
     [Tooltip("Check this to automatically drop straight into the plane flying sequence on start.")]
     public bool testMode;
     public float currentHealth;
@@ -28,7 +28,7 @@ public class ArcadePlaneController : MonoBehaviour
     [Tooltip("DRAG BOB HERE! This fixes the bug if he starts the scene deactivated.")]
     public SimpleFPSController playerFPSController;
 
-    [Header("Phase 2: Wing-Walking")]
+    [Header("Wing-Walking")]
     [Tooltip("Place an empty GameObject on top of the plane's wing and drag it here.")]
     public Transform wingWalkSpot;
 

@@ -10,7 +10,7 @@ public class BossFireball : MonoBehaviour
     public float damage = 15f;
     public float maxLifetime = 6f;
 
-    // 🎯 1. Add space in Inspector to link your explosion VFX prefab
+    // Explosion VFX prefab spawned on impact
     public GameObject explosionEffect; 
 
     private Vector3 flyDirection;

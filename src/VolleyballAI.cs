@@ -26,7 +26,7 @@ public class VolleyballAI : MonoBehaviour
     public float minX, maxX;
     public float minZ, maxZ;
 
-    [Header("Audio & Animation (Added Setup Fields)")]
+    [Header("Audio & Animation")]
     public AudioSource audioSource;
     public AudioClip hitSound;
     public Animator aiAnimator; 
