@@ -116,7 +116,7 @@ public class ArcadePlaneController : MonoBehaviour
             }
 
             // Parent Bob instantly to the plane chassis
-            playerFPSController.transform.SetParent(this.transform);
+            playerFPSController.transform.SetParent(transform);
             // Half a unit up from the plane's pivot in plane space; it follows the plane because
             // it is a child.
             playerFPSController.transform.localPosition = new Vector3(0f, 0.5f, 0f);
@@ -147,7 +147,7 @@ public class ArcadePlaneController : MonoBehaviour
 
         if (currentHealth <= 0f)
         {
-            Debug.LogError($"💥 The plane crashed! Restarting phase...");
+            Debug.LogError("💥 The plane crashed! Restarting phase...");
             GameManager.Instance.GameOver();
         }
     }

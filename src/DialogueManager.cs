@@ -127,8 +127,7 @@ public class DialogueManager : MonoBehaviour
                 {
                     // With no options, advancing walks node indices in order; running past the end
                     // or onto a replacement-only node ends the dialogue in DisplayNode.
-                    int nextIndex = currentNodeIndex + 1;
-                    DisplayNode(nextIndex);
+                    DisplayNode(currentNodeIndex + 1);
                 }
             }
         }
@@ -227,7 +226,7 @@ public class DialogueManager : MonoBehaviour
         fullText = text;
         dialogueText.text = "";
 
-        foreach (char letter in text.ToCharArray())
+        foreach (char letter in text)
         {
             dialogueText.text += letter;
             yield return new WaitForSeconds(typeSpeed);

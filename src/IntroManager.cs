@@ -63,7 +63,7 @@ public class IntroManager : MonoBehaviour
             yield return StartCoroutine(Fade(0f, 1f));
 
             // 3. Typewriter effect: reveal the text one letter at a time
-            foreach (char letter in frame.storyText.ToCharArray())
+            foreach (char letter in frame.storyText)
             {
                 // Appending one char per step rebuilds the string each time, so a 100-letter line
                 // at 0.05 s per letter takes about 5 seconds to type.

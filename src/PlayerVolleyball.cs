@@ -168,10 +168,9 @@ public class PlayerVolleyball : MonoBehaviour
             playerArmAnimator.SetTrigger("Hit");
         }
 
-        RaycastHit hit;
         // A sphere of radius 1.2 swept 3.5 units forward makes the hit forgiving; only the first
         // collider hit counts, so anything in front blocks the ball.
-        if (Physics.SphereCast(transform.position, hitRadius, transform.forward, out hit, hitReach))
+        if (Physics.SphereCast(transform.position, hitRadius, transform.forward, out RaycastHit hit, hitReach))
         {
             if (hit.collider.CompareTag("Ball"))
             {

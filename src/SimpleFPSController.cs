@@ -70,11 +70,10 @@ public class SimpleFPSController : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
             Ray ray = new Ray(playerCamera.transform.position, playerCamera.transform.forward);
-            RaycastHit hit;
 
             // Talking only works within 4 units, and the collider hit must carry the DialogueNPC
             // itself.
-            if (Physics.Raycast(ray, out hit, 4f))
+            if (Physics.Raycast(ray, out RaycastHit hit, 4f))
             {
                 DialogueNPC npc = hit.collider.GetComponent<DialogueNPC>();
                 if (npc != null)

@@ -89,7 +89,7 @@ public class WaterBalloonProjectile : MonoBehaviour
         if (coordinator != null)
         {
             // Delayed so the fires destroyed above have actually been removed before the count.
-            coordinator.Invoke("CheckRemainingFires", 0.1f);
+            coordinator.Invoke(nameof(CutsceneCoordinator.CheckRemainingFires), 0.1f);
         }
     }
 
