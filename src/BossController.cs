@@ -239,13 +239,13 @@ public class BossController : MonoBehaviour
     {
         // 🛡️ Turn off contact damage to the player if boss is stunned or defeated
         if (other.CompareTag("Player") && currentState != BossState.Stunned && !isDead)
-{
-    IceCounter playerHealth = other.GetComponent<IceCounter>();
-    if (playerHealth != null)
-    {
-        playerHealth.ChangeTemp(temperatureDamage); // Uses your exact public function name!
-    }
-}
+        {
+            IceCounter playerHealth = other.GetComponent<IceCounter>();
+            if (playerHealth != null)
+            {
+                playerHealth.ChangeTemp(temperatureDamage);
+            }
+        }
 
         WaterBalloonProjectile balloon = other.GetComponent<WaterBalloonProjectile>();
         if (balloon != null)

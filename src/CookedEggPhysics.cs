@@ -47,15 +47,15 @@ public class CookedEggPhysics : MonoBehaviour
     }
 
     public void DropEgg()
-{
-    isGrabbed = false;
-
-    if (rb != null)
     {
-        rb.isKinematic = false;
-        rb.useGravity = true;
+        isGrabbed = false;
+
+        if (rb != null)
+        {
+            rb.isKinematic = false;
+            rb.useGravity = true;
+        }
     }
-}
 
     private void OnCollisionEnter(Collision collision)
     {

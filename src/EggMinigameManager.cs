@@ -227,42 +227,42 @@ public class EggMinigameManager : MonoBehaviour
         // Exactly one of EggWon, EggDraw and EggLost is true after every match.
         if (playerScore > chefScore)
         {
-        resultMsg = "YOU WIN! 🍳";
-        DialogueManager.SetFlag("EggWon", true);
-        DialogueManager.SetFlag("EggDraw", false);
-        DialogueManager.SetFlag("EggLost", false);
-        
-        if (ObjectiveManager.Instance != null) 
-        {
-            ObjectiveManager.Instance.CompleteEggObjective();
-        }
+            resultMsg = "YOU WIN! 🍳";
+            DialogueManager.SetFlag("EggWon", true);
+            DialogueManager.SetFlag("EggDraw", false);
+            DialogueManager.SetFlag("EggLost", false);
+
+            if (ObjectiveManager.Instance != null)
+            {
+                ObjectiveManager.Instance.CompleteEggObjective();
+            }
         }
         else if (playerScore == chefScore)
         {
-        resultMsg = "DRAW!";
-        DialogueManager.SetFlag("EggWon", false);
-        DialogueManager.SetFlag("EggDraw", true);
-        DialogueManager.SetFlag("EggLost", false);
+            resultMsg = "DRAW!";
+            DialogueManager.SetFlag("EggWon", false);
+            DialogueManager.SetFlag("EggDraw", true);
+            DialogueManager.SetFlag("EggLost", false);
         }
         else
         {
-        resultMsg = "YOU LOST!";
-        DialogueManager.SetFlag("EggWon", false);
-        DialogueManager.SetFlag("EggDraw", false);
-        DialogueManager.SetFlag("EggLost", true);
+            resultMsg = "YOU LOST!";
+            DialogueManager.SetFlag("EggWon", false);
+            DialogueManager.SetFlag("EggDraw", false);
+            DialogueManager.SetFlag("EggLost", true);
         }
-        
+
         // Show end game report right on the now restored camera view
         if (scoreText != null) scoreText.text = resultMsg;
 
         // Hide the whole minigame UI after a short delay
         StartCoroutine(CloseUIAfterDelay());
-            // 🔥 Directly trigger double win checking immediately when the egg minigame ends
+        // 🔥 Directly trigger double win checking immediately when the egg minigame ends
         CutsceneCoordinator coordinator = FindFirstObjectByType<CutsceneCoordinator>(FindObjectsInactive.Include);
-            if (coordinator != null)
-            {
-                coordinator.CheckDoubleWinCondition();
-            }
+        if (coordinator != null)
+        {
+            coordinator.CheckDoubleWinCondition();
+        }
     }
 
     private IEnumerator CloseUIAfterDelay()

@@ -49,7 +49,7 @@ public class SimpleFPSController : MonoBehaviour
         // Skip looking/moving/raycasting if a dialogue conversation is active
         if (isDialogueActive) return;
 
-        // 2. MOUSE LOOK
+        // 4. MOUSE LOOK
         float mouseX = Input.GetAxis("Mouse X") * lookSensitivity;
         float mouseY = Input.GetAxis("Mouse Y") * lookSensitivity;
 
@@ -60,13 +60,13 @@ public class SimpleFPSController : MonoBehaviour
         playerCamera.transform.localRotation = Quaternion.Euler(xRotation, 0f, 0f);
         transform.Rotate(Vector3.up * mouseX);
 
-        // 3. WASD MOVEMENT
+        // 5. WASD MOVEMENT
         float moveX = Input.GetAxis("Horizontal");
         float moveZ = Input.GetAxis("Vertical");
         Vector3 moveDir = transform.right * moveX + transform.forward * moveZ;
         controller.Move(moveDir * moveSpeed * Time.deltaTime);
 
-        // 4. TALKING (Left Mouse Button)
+        // 6. TALKING (Left Mouse Button)
         if (Input.GetMouseButtonDown(0))
         {
             Ray ray = new Ray(playerCamera.transform.position, playerCamera.transform.forward);
