@@ -201,13 +201,11 @@ public class ArcadePlaneController : MonoBehaviour
         currentThrottle = Mathf.Clamp01(currentThrottle + (throttleInput * Time.deltaTime));
 
         // Steering & Pitch controls
-        float pitchInput = Input.GetAxis("Horizontal");   // A/D or Left/Right arrows
-        // The axis names and the variables they go into do not match; HandleFlight receives
-        // rollInput as pitch and pitchInput as roll.
-        float rollInput = -Input.GetAxis("Mouse Y");      // Forward/Backward mouse flight pitch
+        float rollInput = Input.GetAxis("Horizontal");    // A/D or Left/Right arrows
+        float pitchInput = -Input.GetAxis("Mouse Y");     // Forward/Backward mouse flight pitch
         float yawInput = Input.GetAxis("Mouse X");        // Side-to-side yaw rotation
 
-        HandleFlight(rollInput, pitchInput, yawInput);
+        HandleFlight(pitchInput, rollInput, yawInput);
     }
 
     /// <summary>

@@ -240,10 +240,10 @@ public class BossController : MonoBehaviour
         // 🛡️ Turn off contact damage to the player if boss is stunned or defeated
         if (other.CompareTag("Player") && currentState != BossState.Stunned && !isDead)
         {
-            IceCounter playerHealth = other.GetComponent<IceCounter>();
-            if (playerHealth != null)
+            IceCounter iceCounter = other.GetComponent<IceCounter>();
+            if (iceCounter != null)
             {
-                playerHealth.ChangeTemp(temperatureDamage);
+                iceCounter.ChangeTemp(temperatureDamage);
             }
         }
 
